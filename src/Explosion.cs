@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class Explosion : MonoBehaviour
+{
+    public int damage;
+    public float force;
+    public float distance;
+    public LayerMask layerMask;
+
+    private Collider2D[] rayCast;
+
+    /// <summary>
+    /// Runs once, on spawn. Anything entering the radius later is unaffected.
+    /// </summary>
+    private void Start()
+    {
+        // Returns an empty array when nothing is in range, so the loop simply does nothing.
+        rayCast = Physics2D.OverlapCircleAll(transform.position, distance, layerMask);
+
+        if(rayCast != null)
+        {
+            for (int xp = 0; xp < rayCast.Length; xp++)
+            {
+                // A GameObject has one tag, so at most one branch below applies to each collider.
+                if (rayCast[xp].gameObject.CompareTag("Enemy"))
+                {
+                    rayCast[xp].gameObject.GetComponent<Enemy>().TakeDamage(damage, Vector3.zero);
+                    // The push points away from the centre and is normalized, so every target
+                    // gains exactly force speed. A target at the centre gets none.
+                    Vector2 pushForce = new Vector2(rayCast[xp].gameObject.transform.position.x - transform.position.x,
+                       rayCast[xp].gameObject.transform.position.y - transform.position.y);
+                    rayCast[xp].gameObject.GetComponent<Rigidbody2D>().velocity += pushForce.normalized * force;
+                }
+                if (rayCast[xp].gameObject.CompareTag("Player"))
+                {
+                    rayCast[xp].gameObject.GetComponent<PlayerMove>().TakeDamage(damage);
+                    Vector2 pushForce = new Vector2(rayCast[xp].gameObject.transform.position.x - transform.position.x,
+                        rayCast[xp].gameObject.transform.position.y - transform.position.y);
+                    rayCast[xp].gameObject.GetComponent<Rigidbody2D>().velocity += pushForce.normalized * force;
+                }
+                // Boxes in range are detonated, which destroys them.
+                if (rayCast[xp].gameObject.CompareTag("Box"))
+                {
+                    rayCast[xp].gameObject.GetComponent<Box>().Explosion();
+                }
+            }
+        }   
+    }
+}
