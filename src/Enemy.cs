@@ -43,6 +43,7 @@ public class Enemy : MonoBehaviour
                     Instantiate(reward[i], transform.position, Quaternion.identity);
                 }
             }
+            FindFirstObjectByType<ScoreManager>().Kill();
             Destroy(gameObject);
         }
         // Only the first collider found is checked. A non-player collider in range stops both

@@ -12,10 +12,10 @@ public class Point : MonoBehaviour
         // A Spawner must exist in the scene, or the next lines throw.
         spawner = FindFirstObjectByType<Spawner>();
 
-        // The spawned copy is not kept. Health and damage below are written to the referenced
-        // objects.
-        Instantiate(enemy, transform.position, transform.rotation);
+        // The spawned copy is not kept. Health and damage are written to the referenced objects
+        // before the copy is made, so it comes out with them.
         enemy.health = Mathf.RoundToInt(spawner.enemyHealth);
         enemyDamage.damage = Mathf.RoundToInt(spawner.enemyDamage);
+        Instantiate(enemy, transform.position, transform.rotation);
     }
 }

@@ -18,4 +18,16 @@ public class SEButton : MonoBehaviour
             GetComponent<Image>().color = Color.white;
         }
     }
+
+    /// <summary>
+    /// Button click: makes this slot's enchant the one the weapon fires, under the same slot check.
+    /// </summary>
+    public void SelectEnchant()
+    {
+        if(enchantNumber < weapon.enchant.Count 
+            && weapon.enchant[enchantNumber] != null)
+        {
+            weapon.selectedEnchant = weapon.enchant[enchantNumber];
+        }
+    }
 }
