@@ -110,8 +110,8 @@ public abstract class World
         return Add<Box>(body, b => { b.line = Add<LineRenderer>(body); b.distance = 10; b.mask = 1 << GroundLayer; b.explosionParticles = Effect(); });
     }
 
-    /// <summary>An enchant prefab that flies at speed along its up axis and hits ground, enemies,
-    /// boxes and the player.</summary>
+    /// <summary>An enchant prefab that flies at speed along its up axis and hits ground, enemies
+    /// and boxes.</summary>
     protected static GameObject Shot(string name = "Fireball", int damage = 10)
     {
         GameObject shot = Make(name);
@@ -125,7 +125,7 @@ public abstract class World
             e.lifeTime = 2;
             e.distance = 0.3f;
             e.damage = damage;
-            e.layerMask = 1 << GroundLayer | 1 << EnemyLayer | 1 << BoxLayer | 1 << PlayerLayer;
+            e.layerMask = 1 << GroundLayer | 1 << EnemyLayer | 1 << BoxLayer;
             e.destroyEffect = Effect();
         });
         return Host.Prefab(shot);
