@@ -45,6 +45,7 @@ static class Program
                     Console.WriteLine("no such button here: " + line);
                     continue;
                 }
+                Host.Hold();
                 Host.Frame();
             }
             else if (!Play(words))
