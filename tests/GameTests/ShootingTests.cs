@@ -102,6 +102,7 @@ public class ShootingTests : World
         Ground(2, 10, 1, 1);
         GameObject prefab = Shot(), piercing = Shot("Piercing");
         piercing.GetComponent<EnchantEffect>().isPiercing = true;
+        piercing.GetComponent<Enchant>().startHitDelay = 0.02f;
         prefab.GetComponent<Enchant>().layerMask |= 1 << PlayerLayer;
         Fire(prefab, 0, 0);
         Fire(prefab, 0, 5);
