@@ -84,7 +84,7 @@ namespace UnityEngine
         /// <summary>Sweeps the circle as a ray against each box grown by the radius.</summary>
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
         {
-            Vector2 d = direction.normalized, grow = new Vector2(radius, radius);
+            Vector2 d = direction.normalized;
             var best = new RaycastHit2D();
             foreach (var c in Colliders(layerMask))
             {
