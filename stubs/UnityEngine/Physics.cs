@@ -81,7 +81,7 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
             => CircleCast(origin, 0, direction, distance, layerMask);
 
-        /// <summary>Sweeps the circle as a ray against each box grown by the radius.</summary>
+        /// <summary>Sweeps the circle as a ray against each box grown by the radius, with round corners.</summary>
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
         {
             Vector2 d = direction.normalized;
@@ -91,6 +91,7 @@ namespace UnityEngine
                 float near = 0, far = distance;
                 if (Slab(origin.x, d.x, c.Min.x - radius, c.Max.x + radius, ref near, ref far)
                     && Slab(origin.y, d.y, c.Min.y - radius, c.Max.y + radius, ref near, ref far)
+                    && Corner(origin, d, radius, c, ref near, far)
                     && (best.collider == null || near < best.distance))
                 {
                     best = new RaycastHit2D { collider = c, distance = near, point = origin + d * near };
@@ -108,6 +109,24 @@ namespace UnityEngine
             float a = (min - o) / d, b = (max - o) / d;
             near = Math.Max(near, Math.Min(a, b));
             far = Math.Min(far, Math.Max(a, b));
+            return near <= far;
+        }
+
+        /// <summary>Where the entry lies beyond a corner of the box, moves it onto the circle about that corner.</summary>
+        static bool Corner(Vector2 o, Vector2 d, float radius, Collider2D c, ref float near, float far)
+        {
+            Vector2 p = o + d * near;
+            if ((p.x >= c.Min.x && p.x <= c.Max.x) || (p.y >= c.Min.y && p.y <= c.Max.y))
+            {
+                return true;
+            }
+            Vector2 m = o - new Vector2(p.x < c.Min.x ? c.Min.x : c.Max.x, p.y < c.Min.y ? c.Min.y : c.Max.y);
+            float b = Vector2.Dot(m, d), k = Vector2.Dot(m, m) - radius * radius;
+            if (b * b < k || (k > 0 && b > 0))
+            {
+                return false;
+            }
+            near = Math.Max(0, -b - (float)Math.Sqrt(b * b - k));
             return near <= far;
         }
 

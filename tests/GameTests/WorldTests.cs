@@ -207,20 +207,23 @@ public class WorldTests : World
         Assert.Equal(3, spawned.transform.position.x);
     }
 
-    [Fact]
-    public void ABoxExplosionDamagesAnEnemyInReach()
+    [Theory]
+    [InlineData(0, 2.5f, 30)]
+    [InlineData(1.9f, 0, 30)]
+    [InlineData(1.9f, -1.9f, 50)]
+    public void ABoxExplosionDamagesAnEnemyInReachOnly(float x, float y, int health)
     {
-        Enemy enemy = Enemy(0, 1.5f, 100);
+        Enemy enemy = Enemy(x, y, 50);
         Box box = Box(0, 0);
-        box.damageDistance = 1;
+        box.damageDistance = 1.5f;
         box.layerMask = 1 << EnemyLayer;
-        box.damage = 25;
+        box.damage = 20;
         Host.Frame();
 
         box.Explosion();
         Host.Frame();
 
-        Assert.Equal(75, enemy.health);
+        Assert.Equal(health, enemy.health);
         Assert.True(box == null);
     }
 
