@@ -22,6 +22,7 @@ static class Program
     static List<SEButton> slots = new List<SEButton>();
     static ScoreManager scoreManager;
     static PlayerMove player;
+    static Weapon weapon;
 
     static void Main()
     {
@@ -121,6 +122,11 @@ static class Program
         {
             text += $" score=\"{scoreManager.scoreDisplay.text}\"";
         }
+        if (gameManager != null)
+        {
+            var shown = new[] { gameManager.menu, gameManager.seMenu, gameManager.miniMap }.Where(m => m.activeSelf).Select(m => m.name);
+            text += $" menus=\"{string.Join(" ", shown)}\" enchant={weapon.selectedEnchant.name}";
+        }
         Console.WriteLine(text + (Host.quitAsked ? " quit" : ""));
     }
 
@@ -143,22 +149,8 @@ static class Program
         Host.Prefab(effect);
         GameObject gold = Host.Prefab(MakeGold(null, 0));
 
-        GameObject fireball = Make("Fireball", null, 0, 0, ShotLayer);
-        fireball.AddComponent<SpriteRenderer>().sprite = new Sprite();
-        fireball.AddComponent<Rigidbody2D>().gravityScale = 0;
-        BoxCollider2D fireballCollider = fireball.AddComponent<BoxCollider2D>();
-        fireballCollider.isTrigger = true;
-        fireballCollider.size = new Vector2(0.3f, 0.3f);
-        Enchant enchant = fireball.AddComponent<Enchant>();
-        enchant.speed = 15;
-        enchant.reloadTime = 0.3f;
-        enchant.lifeTime = 1.5f;
-        enchant.distance = 0.3f;
-        enchant.damage = 10;
-        enchant.layerMask = 1 << GroundLayer | 1 << EnemyLayer | 1 << BoxLayer;
-        enchant.destroyEffect = effect;
-        fireball.AddComponent<EnchantEffect>();
-        Host.Prefab(fireball);
+        GameObject fireball = MakeEnchant("Fireball", 10, effect);
+        GameObject ice = MakeEnchant("Ice", 15, effect);
 
         GameObject warrior = Make("Warrior", null, 0, 0, EnemyLayer, "Enemy");
         warrior.AddComponent<SpriteRenderer>().sprite = new Sprite();
@@ -225,8 +217,9 @@ static class Program
         sprite.AddComponent<SpriteRenderer>().sprite = new Sprite();
         sprite.AddComponent<Animator>();
         sprite.AddComponent<PlayerAnimations>();
-        Weapon weapon = Make("Weapon", body.transform).AddComponent<Weapon>();
+        weapon = Make("Weapon", body.transform).AddComponent<Weapon>();
         weapon.enchant.Add(fireball);
+        weapon.enchant.Add(ice);
         weapon.selectedEnchant = fireball;
         GameObject camera = Make("Camera", body.transform, 0, 0, 0, "MainCamera");
         camera.transform.localPosition = new Vector3(0, 0, -10);
@@ -247,6 +240,26 @@ static class Program
         spawner.enemyDamage = 10;
         spawner.rooms.Add(room);
         spawner.roomSize = 20;
+    }
+
+    static GameObject MakeEnchant(string name, int damage, GameObject effect)
+    {
+        GameObject shot = Make(name, null, 0, 0, ShotLayer);
+        shot.AddComponent<SpriteRenderer>().sprite = new Sprite();
+        shot.AddComponent<Rigidbody2D>().gravityScale = 0;
+        BoxCollider2D collider = shot.AddComponent<BoxCollider2D>();
+        collider.isTrigger = true;
+        collider.size = new Vector2(0.3f, 0.3f);
+        Enchant enchant = shot.AddComponent<Enchant>();
+        enchant.speed = 15;
+        enchant.reloadTime = 0.3f;
+        enchant.lifeTime = 1.5f;
+        enchant.distance = 0.3f;
+        enchant.damage = damage;
+        enchant.layerMask = 1 << GroundLayer | 1 << EnemyLayer | 1 << BoxLayer;
+        enchant.destroyEffect = effect;
+        shot.AddComponent<EnchantEffect>();
+        return Host.Prefab(shot);
     }
 
     static GameObject MakeGold(Transform parent, float x)
