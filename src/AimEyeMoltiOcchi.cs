@@ -41,6 +41,7 @@ public class AimEyeMoltiOcchi : MonoBehaviour
 
             Instantiate(destroyEffect, transform.position, Quaternion.identity);
             Destroy(gameObject);
+            return;
         }
 
         if (lifeTime <= 0f)

@@ -34,6 +34,7 @@ public class ElectricDrop : MonoBehaviour
             }
             Instantiate(destroyEffect, transform.position, Quaternion.identity); //effetto
             Destroy(gameObject); // distruzione goccia
+            return;
 
         }
         // A lifeTime of 0 or less destroys the drop on its first Update.

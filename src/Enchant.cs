@@ -22,6 +22,8 @@ public class Enchant : MonoBehaviour
     private Vector2 prevPosition;
     private Rigidbody2D rb;
     private EnchantEffect effects;
+    // The collider of the last split, so an overlap that lasts several steps splits once.
+    private Collider2D splitCollider;
     /// <summary>
     /// Tilts the spawn rotation by a random angle in [-spreadRange, spreadRange] degrees and
     /// launches along transform.up, so forward is the local up axis. With spreadRange 5 a shot
@@ -154,8 +156,9 @@ public class Enchant : MonoBehaviour
                     }
                     // The split runs for any collider in layerMask, whatever its tag. It also runs
                     // after a Destroy above, because removal waits until the step ends.
-                    if (effects.isTrigger)
+                    if (effects.isTrigger && other != splitCollider)
                     {
+                        splitCollider = other;
                         // Fallback wall direction: from the previous position toward the nearest
                         // point of the hit collider.
                         Vector2 direction = (other.ClosestPoint(transform.position) - prevPosition).normalized;
@@ -275,12 +278,14 @@ public class Enchant : MonoBehaviour
                     Instantiate(destroyEffect, transform.position, Quaternion.identity);
                     Destroy(gameObject);
                 }
-                if (!effects.isPiercing)
+                if (!effects.isPiercing && (other.gameObject.CompareTag("Enemy") || other.gameObject.CompareTag("Boss") ||
+                        other.gameObject.CompareTag("Box") || other.gameObject.CompareTag("Player")))
                 {
                     Instantiate(destroyEffect, transform.position, Quaternion.identity);
                 }
-                if (effects.isTrigger)
+                if (effects.isTrigger && other != splitCollider)
                 {
+                    splitCollider = other;
                     Vector2 direction = (other.ClosestPoint(transform.position) - prevPosition).normalized;
                     RaycastHit2D toRight = Physics2D.Raycast(prevPosition, Vector2.right, 1, layerMask);
                     RaycastHit2D toLeft = Physics2D.Raycast(prevPosition, Vector2.left, 1, layerMask);

@@ -50,9 +50,9 @@ public class EnchantEffect : MonoBehaviour
         {
             accelerationTarget = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             accelerationTarget.z = 0;
-            // Fixed at spawn toward the cursor and scaled by that single frame's deltaTime. The
-            // same vector is then added every frame, so the push per frame stays constant.
-            accelerationDirection = (accelerationTarget - transform.position).normalized * Time.deltaTime * accelerationValue;
+            // Fixed at spawn toward the cursor. Update scales it by each frame's deltaTime, so the
+            // push is accelerationValue per second whatever the frame rate.
+            accelerationDirection = (accelerationTarget - transform.position).normalized * accelerationValue;
         }
     }
     void Update()
@@ -74,7 +74,7 @@ public class EnchantEffect : MonoBehaviour
             rb.velocity += new Vector2(Random.Range(-chaoticRange, chaoticRange), Random.Range(-chaoticRange, chaoticRange)) * Time.deltaTime;
         }
         // Homes only when the nearest other collider within aimDistance is tagged Enemy.
-        if (autoAim && Physics2D.OverlapCircle(transform.position, aimDistance, aimLayerMask) != null && GetClosestObject().CompareTag("Enemy"))
+        if (autoAim && Physics2D.OverlapCircle(transform.position, aimDistance, aimLayerMask) != null && GetClosestObject() != null && GetClosestObject().CompareTag("Enemy"))
         {
             Vector2 direction = (GetClosestObject().position - transform.position).normalized * aimStrength;
             rb.velocity += direction * Time.deltaTime;
@@ -91,7 +91,7 @@ public class EnchantEffect : MonoBehaviour
         }
         if (acceleration)
         {
-            rb.velocity += accelerationDirection;
+            rb.velocity += accelerationDirection * Time.deltaTime;
         }
         if (rotating)
         {

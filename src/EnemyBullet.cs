@@ -35,6 +35,7 @@ public class EnemyBullet : MonoBehaviour
             }
             Instantiate(destroyEffect, transform.position, Quaternion.identity);
             Destroy(gameObject);
+            return;
         }
         // lifeTime counts down in seconds of frame time.
         if (lifeTime <= 0)

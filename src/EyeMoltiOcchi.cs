@@ -41,6 +41,7 @@ public class EyeMoltiOcchi : MonoBehaviour
             Instantiate(destroyEffect, transform.position, Quaternion.identity);
 
             Destroy(gameObject);
+            return;
         }
         if (lifeTime <= 0)
         {

@@ -104,6 +104,8 @@ public class Grapple : MonoBehaviour
                 box.GetComponent<Box>().Grappling();
                 box = null;
             }
+            // A release while paused drops the box unthrown.
+            box = null;
         }
     }
 }

@@ -40,6 +40,7 @@ public class LaserMoltiOcchi : MonoBehaviour
             Instantiate(destroyEffect, transform.position, Quaternion.identity);
 
             Destroy(gameObject);
+            return;
         }
         if (lifeTime <= 0)
         {

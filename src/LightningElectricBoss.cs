@@ -49,6 +49,7 @@ public class LightningElectricBoss : MonoBehaviour
             Instantiate(destroyEffect, transform.position, Quaternion.identity); //effetto
 
             Destroy(gameObject); //distruzione
+            return;
         }
         if (lifeTime <= 0)
         {

@@ -23,6 +23,7 @@ public class PlayerMove : MonoBehaviour
     private Rigidbody2D rb;
     private bool isMoving;
     private bool isGrounded;
+    private bool isDead;
     private float x;
     private PlayerAnimations animations;
     private SpriteRenderer sr;
@@ -86,8 +87,9 @@ public class PlayerMove : MonoBehaviour
         healthSystem.value = health / maxHealth;
 
         // On death, gold is lost and the main menu is loaded.
-        if(health <= 0)
+        if(health <= 0 && !isDead)
         {
+            isDead = true;
             StaticHolder.gold = 0;
             StartCoroutine(MyLoadScene());
         }

@@ -76,6 +76,15 @@ public class ShootingTests : World
         Host.Frames(10);
         Assert.True(enemy.health < 80);
         Assert.True(piercing != null);
+
+        Enemy(2, 3, 100);
+        GameObject spark = Shot("Spark");
+        spark.GetComponent<Enchant>().layerMask = 0;
+        prefab.GetComponent<EnchantEffect>().isTrigger = true;
+        prefab.GetComponent<EnchantEffect>().triggerObject.Add(spark);
+        Fire(prefab, 0, 3);
+        Host.Frames(10);
+        Assert.Single(Host.FindAll<Enchant>(), e => e.name == "Spark(Clone)");
     }
 
     [Fact]
@@ -161,13 +170,34 @@ public class ShootingTests : World
         effect.autoAim = true;
         effect.aimStrength = 50;
         effect.aimDistance = 5;
-        effect.aimLayerMask = 1 << EnemyLayer;
+        effect.aimLayerMask = 1 << EnemyLayer | 1 << BoxLayer;
         Enchant shot = Fire(prefab, 0, 0);
+        Solid(prefab, BoxLayer, "Untagged", true, 0.3f, 0.3f);
+        Fire(prefab, 0, 20);
         Host.Frames(5);
 
         Vector2 velocity = shot.GetComponent<Rigidbody2D>().velocity;
         Assert.True(velocity.y > 1);
         Assert.Equal(15, velocity.magnitude, 3);
+    }
+
+    [Fact]
+    public void AccelerationAddsItsValuePerSecondTowardTheCursorEvenWhenTheShotStartsPaused()
+    {
+        MainCamera();
+        Cursor(5, 0);
+        GameObject prefab = Shot();
+        prefab.GetComponent<Enchant>().layerMask = 0;
+        EnchantEffect effect = prefab.GetComponent<EnchantEffect>();
+        effect.acceleration = true;
+        effect.accelerationValue = 10;
+        Enchant shot = Fire(prefab, 0, 0);
+        Time.timeScale = 0;
+        Host.Frame();
+        Time.timeScale = 1;
+        Host.Frames(50);
+
+        Assert.Equal(25, shot.GetComponent<Rigidbody2D>().velocity.x, 3);
     }
 
     [Fact]
