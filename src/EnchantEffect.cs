@@ -74,7 +74,7 @@ public class EnchantEffect : MonoBehaviour
             rb.velocity += new Vector2(Random.Range(-chaoticRange, chaoticRange), Random.Range(-chaoticRange, chaoticRange)) * Time.deltaTime;
         }
         // Homes only when the nearest other collider within aimDistance is tagged Enemy.
-        if (autoAim && Physics2D.OverlapCircle(transform.position, aimDistance, aimLayerMask) != null && GetClosestObject() != null && GetClosestObject().CompareTag("Enemy"))
+        if (autoAim && GetClosestObject() != null && GetClosestObject().CompareTag("Enemy"))
         {
             Vector2 direction = (GetClosestObject().position - transform.position).normalized * aimStrength;
             rb.velocity += direction * Time.deltaTime;

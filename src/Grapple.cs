@@ -102,7 +102,6 @@ public class Grapple : MonoBehaviour
                 target = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 box.GetComponent<Box>().direction = target - box.transform.position;
                 box.GetComponent<Box>().Grappling();
-                box = null;
             }
             // A release while paused drops the box unthrown.
             box = null;
