@@ -19,29 +19,29 @@ public class Explosion : MonoBehaviour
 
         if(rayCast != null)
         {
-            for (int xp = 0; xp < rayCast.Length; xp++)
+            for (int i = 0; i < rayCast.Length; i++)
             {
                 // A GameObject has one tag, so at most one branch below applies to each collider.
-                if (rayCast[xp].gameObject.CompareTag("Enemy"))
+                if (rayCast[i].gameObject.CompareTag("Enemy"))
                 {
-                    rayCast[xp].gameObject.GetComponent<Enemy>().TakeDamage(damage, Vector3.zero);
+                    rayCast[i].gameObject.GetComponent<Enemy>().TakeDamage(damage, Vector3.zero);
                     // The push points away from the centre and is normalized, so every target
                     // gains exactly force speed. A target at the centre gets none.
-                    Vector2 pushForce = new Vector2(rayCast[xp].gameObject.transform.position.x - transform.position.x,
-                       rayCast[xp].gameObject.transform.position.y - transform.position.y);
-                    rayCast[xp].gameObject.GetComponent<Rigidbody2D>().velocity += pushForce.normalized * force;
+                    Vector2 pushForce = new Vector2(rayCast[i].gameObject.transform.position.x - transform.position.x,
+                       rayCast[i].gameObject.transform.position.y - transform.position.y);
+                    rayCast[i].gameObject.GetComponent<Rigidbody2D>().velocity += pushForce.normalized * force;
                 }
-                if (rayCast[xp].gameObject.CompareTag("Player"))
+                if (rayCast[i].gameObject.CompareTag("Player"))
                 {
-                    rayCast[xp].gameObject.GetComponent<PlayerMove>().TakeDamage(damage);
-                    Vector2 pushForce = new Vector2(rayCast[xp].gameObject.transform.position.x - transform.position.x,
-                        rayCast[xp].gameObject.transform.position.y - transform.position.y);
-                    rayCast[xp].gameObject.GetComponent<Rigidbody2D>().velocity += pushForce.normalized * force;
+                    rayCast[i].gameObject.GetComponent<PlayerMove>().TakeDamage(damage);
+                    Vector2 pushForce = new Vector2(rayCast[i].gameObject.transform.position.x - transform.position.x,
+                        rayCast[i].gameObject.transform.position.y - transform.position.y);
+                    rayCast[i].gameObject.GetComponent<Rigidbody2D>().velocity += pushForce.normalized * force;
                 }
                 // Boxes in range are detonated, which destroys them.
-                if (rayCast[xp].gameObject.CompareTag("Box"))
+                if (rayCast[i].gameObject.CompareTag("Box"))
                 {
-                    rayCast[xp].gameObject.GetComponent<Box>().Explosion();
+                    rayCast[i].gameObject.GetComponent<Box>().Explosion();
                 }
             }
         }   
