@@ -56,8 +56,7 @@ public class Enchant : MonoBehaviour
         else
         {
             RaycastHit2D hit = Physics2D.Raycast(transform.position, transform.up, distance, layerMask);
-            Collider2D collider = hit.collider;
-            Damage(collider);
+            Damage(hit.collider);
         }
         if (hitDelay > 0)
         {

@@ -136,7 +136,7 @@ public class EnchantEffect : MonoBehaviour
         float closestDistance = float.PositiveInfinity;
         foreach (Collider2D collider in colliders)
         {
-            if (collider.transform == transform.transform)
+            if (collider.transform == transform)
             {
                 continue;
             }
